@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// Turns the cash king celebration effects (three ribbons and five fireworks) on or off together.
+/// </summary>
+public class CashkingEffectProperty : MonoBehaviour
+{
+    public GameObject CaiDai1;
+    public GameObject CaiDai2;
+    public GameObject CaiDai3;
+    public GameObject Yanhua1;
+    public GameObject Yanhua2;
+    public GameObject Yanhua3;
+    public GameObject Yanhua4;
+    public GameObject Yanhua5;
+    /// <summary>
+    /// Every field must be assigned in the inspector, or this throws partway through and leaves the
+    /// remaining effects in their previous state.
+    /// </summary>
+    public void NoFindCashking()
+    {
+        CaiDai1.transform.gameObject.SetActive(false);
+        CaiDai2.transform.gameObject.SetActive(false);
+        CaiDai3.transform.gameObject.SetActive(false);
+        Yanhua1.transform.gameObject.SetActive(false);
+        Yanhua2.transform.gameObject.SetActive(false);
+        Yanhua3.transform.gameObject.SetActive(false);
+        Yanhua4.transform.gameObject.SetActive(false);
+        Yanhua5.transform.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Needs the same eight references as NoFindCashking.
+    /// </summary>
+    public void FindCashking()
+    {
+        CaiDai1.transform.gameObject.SetActive(true);
+        CaiDai2.transform.gameObject.SetActive(true);
+        CaiDai3.transform.gameObject.SetActive(true);
+        Yanhua1.transform.gameObject.SetActive(true);
+        Yanhua2.transform.gameObject.SetActive(true);
+        Yanhua3.transform.gameObject.SetActive(true);
+        Yanhua4.transform.gameObject.SetActive(true);
+        Yanhua5.transform.gameObject.SetActive(true);
+    }
+}
