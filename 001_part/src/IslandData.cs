@@ -1,0 +1,7 @@
+/// <summary>
+/// The player's own island.
+/// </summary>
+public class IslandData
+{
+    public int islandId;
+}
