@@ -1,5 +1,8 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -13,9 +16,36 @@ public abstract class Frame : IDisposable
         PlayerLoop.Reset();
     }
 
+    protected GameServer server;
+
     public void Dispose()
     {
         PlayerLoop.Reset();
+        if (server != null)
+            server.Stop();
+    }
+
+    // The server stand-in on a free port, with HTTP pointed at it.
+    protected void StartServer()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server = new GameServer(port);
+        server.Start();
+        HTTP.server = server.url;
+    }
+
+    // Plays frames until the condition holds, giving requests in flight time to be answered.
+    protected static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 1000 && !done(); i++)
+        {
+            PlayerLoop.RunFrame(0.02f);
+            Thread.Sleep(2);
+        }
+        Assert.True(done());
     }
 
     protected static void Run(int frames = 1, float delta = 0.02f)

@@ -1,14 +1,54 @@
 using System.Collections;
+using LitJson;
 using UnityEngine;
 
 /// <summary>
-/// The start: the object of the first scene that sets the game's parts going.
+/// The start: the object of the first scene that logs in and sets the game's parts going.
 /// </summary>
 public class Main : MonoBehaviour
 {
+    void Awake()
+    {
+        EventCenter.AddListener("AddEnergy", OnAddEnergy);
+    }
+
+    void OnDestroy()
+    {
+        EventCenter.RemoveListener("AddEnergy", OnAddEnergy);
+    }
+
     IEnumerator Start()
     {
         FindObjectOfType<Effects>().Initialize();
         yield return CameraMoveEffect.Init();
+        HTTPOperation login = HTTP.Submit("user/login", null);
+        yield return login;
+        JsonData json = login.GetJsonData();
+        if (JsonUtils.GetInt(json, "ret") != 0)
+        {
+            NetUtils.BadNetwork();
+            yield break;
+        }
+        OnLogin(json);
+        yield return UIFreeSpins.Initialize();
+    }
+
+    static void OnLogin(JsonData json)
+    {
+        Global.userData.uid = JsonUtils.GetLong(json, "uid");
+        Global.userData.mtkey = JsonUtils.GetString(json, "mtkey", string.Empty);
+        Global.userData.socketUrl = JsonUtils.GetString(json, "socketUrl", string.Empty);
+        Global.userData.money = Global.userData.__money = JsonUtils.GetLong(json, "money");
+        Global.wheelData.energy = JsonUtils.GetInt(json, "tili");
+        Global.wheelData.maxTili = JsonUtils.GetInt(json, "maxTili");
+        Global.islandData.islandId = JsonUtils.GetInt(json, "islandId");
+        Global.isGuest = JsonUtils.GetInt(json, "isGuest") == 1;
+        Debug.Log("Logged in as " + Global.userData.uid);
+    }
+
+    // The wheel's energy follows what a screen collected.
+    void OnAddEnergy(object args)
+    {
+        Global.wheelData.energy = (int)((Hashtable)args)["energy"];
     }
 }

@@ -598,7 +598,7 @@ public class UIFreeSpins : MonoBehaviour
     {
         tili.text = Global.wheelData.energy.ToString();
         // Shows how much was collected today against the daily cap, e.g. "3/10".
-        disposeAll.GetComponentInChildren<Text>().text = string.Format("{0}/{1}", model.haveGot, model.maxTiliCanGet);
+        disposeAll.GetComponentInChildren<Text>(true).text = string.Format("{0}/{1}", model.haveGot, model.maxTiliCanGet);
     }
 
     public void InviteFriends()

@@ -167,3 +167,14 @@ namespace UnityEngine
         public Color startColor = Color.white;
     }
 }
+
+namespace UnityEngine
+{
+    // Plays no animation here: a trigger is only kept, as the last one set.
+    public class Animator : Behaviour
+    {
+        public string lastTrigger;
+
+        public void SetTrigger(string name) { lastTrigger = name; }
+    }
+}

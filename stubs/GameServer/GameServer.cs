@@ -1,0 +1,145 @@
+// Stand-in for the game's server: its state lives in memory, seeded from GameServerState.json beside it,
+// and each answer is computed from that state and the posted form.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web;
+using LitJson;
+
+public class GameServer
+{
+    public JsonData state;
+    public string url;
+    HttpListener listener = new HttpListener();
+
+    public GameServer(int port)
+    {
+        state = JsonMapper.ToObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerState.json")));
+        url = "http://127.0.0.1:" + port + "/";
+        listener.Prefixes.Add(url);
+    }
+
+    public void Start()
+    {
+        listener.Start();
+        Task.Run(Serve);
+    }
+
+    public void Stop()
+    {
+        listener.Close();
+    }
+
+    async Task Serve()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await listener.GetContextAsync();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+            JsonData answer;
+            lock (this)
+                answer = Answer(context.Request.Url.AbsolutePath.Trim('/'), HttpUtility.ParseQueryString(body));
+            byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJson());
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+    }
+
+    JsonData Answer(string path, System.Collections.Specialized.NameValueCollection form)
+    {
+        JsonData player = state["player"];
+        JsonData answer = new JsonData();
+        answer["ret"] = 0;
+        switch (path)
+        {
+            case "user/login":
+                foreach (string key in player.Keys)
+                    answer[key] = player[key];
+                return answer;
+            case "userfriend/list":
+                answer["list"] = state["friends"];
+                answer["boom"] = state["boom"];
+                answer["haveGot"] = state["haveGot"];
+                answer["max"] = state["maxGet"];
+                return answer;
+            case "userfriend/get":
+                return Collect(Ids(form["puid"]), answer);
+            case "userfriend/send":
+                List<int> ids = Ids(form["puid"]);
+                if (ids.Count == 0)
+                    return Refuse("nobody to send to");
+                foreach (JsonData friend in state["friends"])
+                    if (ids.Contains((int)friend["uid"]))
+                        friend["send"] = 0;
+                return answer;
+        }
+        return Refuse("unknown request " + path);
+    }
+
+    // Each asked gift is collected while today's count is under the cap and energy under the maximum;
+    // 0 is the bonus gift.
+    JsonData Collect(List<int> ids, JsonData answer)
+    {
+        JsonData player = state["player"];
+        List<string> succ = new List<string>();
+        foreach (int id in ids)
+        {
+            if ((int)state["haveGot"] >= (int)state["maxGet"] || (int)player["tili"] >= (int)player["maxTili"])
+                break;
+            JsonData friend = Friend(id);
+            if (id == 0 ? (int)state["boom"] != 1 : friend == null || (int)friend["get"] != 1)
+                continue;
+            if (id == 0)
+                state["boom"] = 0;
+            else
+                friend["get"] = 0;
+            int tili = (int)player["tili"] + (int)state[id == 0 ? "boomTili" : "giftTili"];
+            player["tili"] = Math.Min(tili, (int)player["maxTili"]);
+            state["haveGot"] = (int)state["haveGot"] + 1;
+            succ.Add(id.ToString());
+        }
+        if (succ.Count == 0)
+            return Refuse("nothing to collect");
+        answer["succ"] = string.Join(",", succ);
+        answer["tili"] = player["tili"];
+        return answer;
+    }
+
+    JsonData Friend(int uid)
+    {
+        foreach (JsonData friend in state["friends"])
+            if ((int)friend["uid"] == uid)
+                return friend;
+        return null;
+    }
+
+    static List<int> Ids(string list)
+    {
+        List<int> ids = new List<int>();
+        int id;
+        foreach (string part in (list ?? "").Split(','))
+            if (int.TryParse(part, out id))
+                ids.Add(id);
+        return ids;
+    }
+
+    static JsonData Refuse(string reason)
+    {
+        JsonData answer = new JsonData();
+        answer["ret"] = 1;
+        answer["msg"] = reason;
+        return answer;
+    }
+}

@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FreeSpinsTests : Frame
+{
+    Transform panel;
+
+    // Starts the game as the host does, logs in against the server stand-in and opens the panel.
+    void Open()
+    {
+        Host.BuildScene();
+        RunUntil(() => Object.FindObjectOfType<UIFreeSpins>() != null);
+        panel = Object.FindObjectOfType<UIFreeSpins>().transform;
+        UIFreeSpins.Show();
+        RunUntil(() => panel.Find("Container/List").childCount == 3 && Boom().Get.activeSelf);
+    }
+
+    UIFreeSpinsItem Row(string name)
+    {
+        Transform list = panel.Find("Container/List");
+        for (int i = 0; i < list.childCount; i++)
+        {
+            UIFreeSpinsItem row = list.GetChild(i).GetComponent<UIFreeSpinsItem>();
+            if (row != null && row.Data.name == name)
+                return row;
+        }
+        return null;
+    }
+
+    UIFreeSpinsBoom Boom() { return panel.GetComponentInChildren<UIFreeSpinsBoom>(); }
+
+    static string Tip() { return TopTip.Instance.text.text; }
+
+    [Fact]
+    public void GetRaisesEnergyThenSendMarksTheRow()
+    {
+        StartServer();
+        Open();
+        UIFreeSpinsItem anna = Row("Anna");
+        Assert.True(anna.Get.gameObject.activeSelf);
+        Assert.Equal("head/3", anna.transform.Find("Head").GetComponent<Image>().sprite.name);
+        Assert.Equal("http://127.0.0.1/pictures/34.png", Row("Ben").transform.Find("Head").GetComponent<HeadIcon>().url);
+        Assert.Equal("30", panel.Find("Container/Head/Tili").GetComponent<Text>().text);
+
+        anna.Get.onClick.Invoke();
+        RunUntil(() => anna.Send.gameObject.activeSelf);
+        Assert.Equal(31, Global.wheelData.energy);
+        Assert.Equal("+1", panel.Find("Container/Add").GetComponent<Text>().text);
+        Assert.Equal("31", panel.Find("Container/Head/Tili").GetComponent<Text>().text);
+
+        anna.Send.onClick.Invoke();
+        RunUntil(() => anna.Hook.activeSelf);
+        Assert.False(anna.Send.gameObject.activeSelf);
+        Assert.Equal(0, (int)server.state["friends"][0]["send"]);
+        Assert.Equal(Language.GetText("UI.FreeSpins.SendSucc"), Tip());
+
+        List<object> bound = new List<object>();
+        EventCenter.AddListener("BindAccount", arg => bound.Add(arg));
+        panel.Find("Container/Connect/Button").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(new object[] { 1 }, bound);
+    }
+
+    [Fact]
+    public void AllButtonSendsThenCollectsEveryGift()
+    {
+        StartServer();
+        Open();
+        panel.Find("Container/All").GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => Global.wheelData.energy == 37);
+        Assert.Equal("+7", panel.Find("Container/Add").GetComponent<Text>().text);
+        Assert.True(Row("Anna").Hook.activeSelf);
+        Assert.True(Row("Ben").Hook.activeSelf);
+        Assert.True(Boom().Hook.activeSelf);
+        Assert.Equal(0, (int)server.state["friends"][0]["send"]);
+        Assert.Equal(3, (int)server.state["haveGot"]);
+    }
+
+    [Theory]
+    [InlineData(50, 0, "Your spins are full.")]
+    [InlineData(30, 10, "You can collect 10 gifts a day.")]
+    public void AllButtonOnlySendsAtFullEnergyOrTheDailyCap(int energy, int haveGot, string tip)
+    {
+        StartServer();
+        server.state["player"]["tili"] = energy;
+        server.state["haveGot"] = haveGot;
+        Open();
+        panel.Find("Container/All").GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => Tip() == tip);
+        Assert.Equal(0, (int)server.state["friends"][0]["send"]);
+        Assert.Equal(1, (int)server.state["friends"][0]["get"]);
+        Assert.Equal(energy, Global.wheelData.energy);
+    }
+
+    [Fact]
+    public void GuestIsSentToTheFriendsScreen()
+    {
+        StartServer();
+        server.state["player"]["isGuest"] = 1;
+        Host.BuildScene();
+        RunUntil(() => Global.isGuest);
+        Run(5);
+        Assert.Null(Object.FindObjectOfType<UIFreeSpins>());
+        UIFreeSpins.Show();
+        Run(20);
+        Assert.True(Object.FindObjectOfType<UIFriends>().popUp.gameObject.activeSelf);
+        Assert.Equal(0, UIFreeSpins.model.canGetCount);
+    }
+
+    [Fact]
+    public void RefusedOrFailedRequestsShowTheBadNetworkTip()
+    {
+        StartServer();
+        Open();
+        server.state["friends"][1]["get"] = 0;
+        Row("Ben").Get.onClick.Invoke();
+        RunUntil(() => Tip() != "");
+        Assert.Equal(Language.GetText("Common.BadNetwork"), Tip());
+        Assert.True(Row("Ben").Get.gameObject.activeSelf);
+
+        server.Stop();
+        UIFreeSpins.Hide();
+        Run(150);
+        Assert.False(TopTip.Instance.gameObject.activeSelf);
+        UIFreeSpins.Show();
+        RunUntil(() => TopTip.Instance.gameObject.activeSelf);
+        Assert.Equal(Language.GetText("Common.BadNetwork"), Tip());
+        Assert.Null(Row("Anna"));
+    }
+}
