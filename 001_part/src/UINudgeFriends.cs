@@ -253,8 +253,8 @@ public class UINudgeFriends : MonoBehaviour
 			yield return 0;
 		}
 
-		// Panel priority is: rewarded, then everyone recalled, then request pending, then the
-		// friend list. Guests always get the connect panel.
+		// Panel priority is: rewarded, then everyone recalled, then request pending or no list
+		// yet, then the friend list. Guests always get the connect panel.
 		GameObject currentShowObject = null;
 		if (!Global.isGuest) {
 			_head.ShowSpins();
@@ -262,7 +262,7 @@ public class UINudgeFriends : MonoBehaviour
 				currentShowObject = _friendNudgedAll;
 			} else if(allNudgeFB) {
 				currentShowObject = _getReward;
-			}else if(requesting){
+			}else if(requesting || currentFriends == null){
 				currentShowObject = _mask;
 			} else if(currentFriends.Count > 0) {
 				currentShowObject = _friendNudge;
@@ -817,10 +817,11 @@ public class UINudgeFriends : MonoBehaviour
 		           {
 			        if(JsonUtils.GetInt(Data,"ret", int.MinValue) == 0) {
 				        JsonData[] rankJsonDatas = JsonUtils.GetArray(Data, "data");
+				        // Each answer fills a new list, so overlapping fetches (Show and Start
+				        // both fetch) do not duplicate friends.
+				        ResetData();
 				        foreach (JsonData rankJsonData in rankJsonDatas)
 				        {
-					        // Appends to the cached list. ResetData must null it first, or a
-					        // second fetch would duplicate friends.
 					        List.Add(new NudgeData (rankJsonData));
 				        }
 
@@ -842,6 +843,8 @@ public class UINudgeFriends : MonoBehaviour
 				
 				        // Set only on success, so a failed fetch is retried on the next Show.
 				        hasRequestList = true;
+				        // An open popup shows the list once it is in.
+				        refreshUpdate = true;
 			        }
 			        else {
 				        //errors

@@ -12,7 +12,7 @@ public enum FBRequestType
 
 public static class FacebookDelegate
 {
-    static int lastRequest;
+    public static int lastRequest;
 
     // Answers with a JSON result naming the request and the ids it went to.
     public static void AppRequest(FBRequestType type, IEnumerable<string> to, InviteCallback callback)

@@ -84,8 +84,42 @@ public class GameServer
                     if (ids.Contains((int)friend["uid"]))
                         friend["send"] = 0;
                 return answer;
+            case "callBackAction/getCallBackList":
+                answer["data"] = new JsonData();
+                answer["data"].SetJsonType(JsonType.Array);
+                foreach (JsonData friend in state["recall"])
+                    if ((int)friend["recalled"] == 0)
+                        answer["data"].Add(friend);
+                answer["reward"] = new JsonData();
+                answer["reward"]["callR"] = new JsonData();
+                answer["reward"]["callR"]["tili"] = state["callR"];
+                answer["reward"]["backR"] = new JsonData();
+                answer["reward"]["backR"]["tili"] = state["backR"];
+                return answer;
+            case "userfriend/callback":
+                return Recall(new List<string>((form["fuid"] ?? "").Split(',')), form["flag"] == "1", answer);
         }
         return Refuse("unknown request " + path);
+    }
+
+    // Marks the friends recalled; with flag 1 (everyone recalled) the call reward's energy is granted
+    // and the new properties answered.
+    JsonData Recall(List<string> uids, bool all, JsonData answer)
+    {
+        foreach (JsonData friend in state["recall"])
+            if (uids.Contains((string)friend["uid"]))
+                friend["recalled"] = 1;
+        if (!all)
+        {
+            answer["data"] = true;
+            return answer;
+        }
+        JsonData player = state["player"];
+        player["tili"] = (int)player["tili"] + (int)state["callR"];
+        answer["data"] = new JsonData();
+        answer["data"]["tili"] = player["tili"];
+        answer["data"]["money"] = player["money"];
+        return answer;
     }
 
     // Each asked gift is collected while today's count is under the cap and energy under the maximum;

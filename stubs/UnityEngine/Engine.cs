@@ -178,3 +178,11 @@ namespace UnityEngine
         public void SetTrigger(string name) { lastTrigger = name; }
     }
 }
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Component
+    {
+        public float alpha = 1;
+    }
+}
