@@ -8,11 +8,12 @@ public static class EventCenter
 {
     static Dictionary<string, Action<object>> listeners = new Dictionary<string, Action<object>>();
 
+    // A listener that is already there is not added twice.
     public static void AddListener(string name, Action<object> listener)
     {
         Action<object> current;
         listeners.TryGetValue(name, out current);
-        listeners[name] = current + listener;
+        listeners[name] = current - listener + listener;
     }
 
     public static void RemoveListener(string name, Action<object> listener)

@@ -30,6 +30,7 @@ public class Main : MonoBehaviour
             yield break;
         }
         OnLogin(json);
+        ExceedFriend.AddListener();
         yield return UIFreeSpins.Initialize();
     }
 

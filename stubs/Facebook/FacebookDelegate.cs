@@ -1,6 +1,7 @@
 // Stand-in for the Facebook sign-in and social service: every request goes through as if the player
 // sent it to everyone asked. Compiled into the game's assembly, since it calls back with the game's
 // InviteCallback.
+using System;
 using System.Collections.Generic;
 using LitJson;
 
@@ -27,5 +28,11 @@ public static class FacebookDelegate
         result["type"] = type.ToString();
         result["to"] = ids;
         callback(result.ToJson(), to, requestId);
+    }
+
+    // Calls back as shared.
+    public static void Share(string kind, Action callback, string picture)
+    {
+        callback();
     }
 }

@@ -186,3 +186,14 @@ namespace UnityEngine
         public float alpha = 1;
     }
 }
+
+namespace UnityEngine
+{
+    public class AudioClip : Object { }
+
+    // Plays nothing: there is no sound device here.
+    public class AudioSource : Behaviour
+    {
+        public void PlayOneShot(AudioClip clip) { }
+    }
+}
