@@ -23,7 +23,7 @@ public static class Host
         }
     }
 
-    // What the first scene holds: the cameras, the canvas, the effects with their prefabs, and Main.
+    // What the first scene holds: the cameras, the canvas, the effects with their prefabs, the wheel, and Main.
     public static void BuildScene()
     {
         GameObject camera = new GameObject("Main Camera");
@@ -43,6 +43,7 @@ public static class Host
         effects.buttonDisappearPrefab = Placeholder("ButtonDisappear", prefabs);
         effects.splashPrefab = Placeholder("Splash", prefabs);
         effects.coinEffectPrefab = Placeholder("CoinEffect", prefabs);
+        new GameObject("Wheel").AddComponent<WheelRotate>();
         new GameObject("Main").AddComponent<Main>();
     }
 

@@ -32,6 +32,7 @@ public class Main : MonoBehaviour
         OnLogin(json);
         ExceedFriend.AddListener();
         yield return UIFreeSpins.Initialize();
+        yield return WheelSurprise.Initialize();
     }
 
     static void OnLogin(JsonData json)

@@ -84,6 +84,12 @@ public class GameServer
                     if (ids.Contains((int)friend["uid"]))
                         friend["send"] = 0;
                 return answer;
+            case "surpriseForZp/get":
+                player["money"] = long.Parse(player["money"].ToString()) + long.Parse(form["money"] ?? "0");
+                answer["data"] = new JsonData();
+                answer["data"]["money"] = player["money"];
+                answer["data"]["tili"] = player["tili"];
+                return answer;
             case "callBackAction/getCallBackList":
                 answer["data"] = new JsonData();
                 answer["data"].SetJsonType(JsonType.Array);
