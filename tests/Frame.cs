@@ -20,6 +20,9 @@ public abstract class Frame : IDisposable
 
     public void Dispose()
     {
+        // The program's own way to drop the socket's link, which outlives the scene.
+        Global.userData.socketUrl = "";
+        new WebScoketClient().Disconnect();
         PlayerLoop.Reset();
         if (server != null)
             server.Stop();
@@ -38,11 +41,11 @@ public abstract class Frame : IDisposable
     }
 
     // Plays frames until the condition holds, giving requests in flight time to be answered.
-    protected static void RunUntil(Func<bool> done)
+    protected static void RunUntil(Func<bool> done, float delta = 0.02f)
     {
         for (int i = 0; i < 1000 && !done(); i++)
         {
-            PlayerLoop.RunFrame(0.02f);
+            PlayerLoop.RunFrame(delta);
             Thread.Sleep(2);
         }
         Assert.True(done());
@@ -52,6 +55,13 @@ public abstract class Frame : IDisposable
     {
         for (int i = 0; i < frames; i++)
             PlayerLoop.RunFrame(delta);
+    }
+
+    // Gives requests in flight time to be answered, and the game frames to take the answers.
+    protected static void Settle()
+    {
+        Thread.Sleep(200);
+        Run(2);
     }
 
     // Sets a field as the scene or the inspector would, private ones included.

@@ -23,6 +23,9 @@ public class NudgeFriendsTests : Frame
         Host.BuildScene();
         RunUntil(() => Global.userData.uid != 0);
         Show(rows);
+        // Show and the popup's Start each fetch the list; every answer must be in before the player acts.
+        RunUntil(() => server.received.FindAll(r => r == "callBackAction/getCallBackList").Count == 3);
+        Settle();
     }
 
     void Show(int rows)
@@ -80,7 +83,7 @@ public class NudgeFriendsTests : Frame
         Assert.True(reward.Find("Content/2").gameObject.activeSelf && reward.Find("OK").gameObject.activeSelf);
         Assert.Equal("Each friend you bring back brings energy.", reward.Find("Content/1").GetComponent<Text>().text);
         Assert.False(popup.Find("Container/Wrapper/FriendNudge").gameObject.activeSelf);
-        Assert.Equal(40, Global.wheelData.energy);
+        RunUntil(() => Global.wheelData.energy == 40);
         Assert.Equal(1, (int)server.state["recall"][0]["recalled"]);
     }
 

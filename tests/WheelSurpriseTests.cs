@@ -1,4 +1,3 @@
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -25,12 +24,6 @@ public class WheelSurpriseTests : Frame
 
     long ServerMoney() { return long.Parse(server.state["player"]["money"].ToString()); }
 
-    // Gives a request in flight time to be answered, and the game a frame to take the answer.
-    static void Settle()
-    {
-        Thread.Sleep(200);
-        Run(2);
-    }
 
     [Fact]
     public void ThirdWinOfAnAmountPlaysTheSurpriseOnceTheWheelStops()
@@ -43,8 +36,8 @@ public class WheelSurpriseTests : Frame
         Settle();
         Assert.Equal(50000, ServerMoney());
         Win(200);
+        RunUntil(() => ServerMoney() == 150000);
         Settle();
-        Assert.Equal(150000, ServerMoney());
         Assert.False(popup.gameObject.activeSelf);
 
         wheel.isFinish = true;
@@ -76,8 +69,7 @@ public class WheelSurpriseTests : Frame
         Settle();
         Assert.Equal(50000, ServerMoney());
         Win(200);
-        Settle();
-        Assert.Equal(150000, ServerMoney());
+        RunUntil(() => ServerMoney() == 150000);
     }
 
     [Fact]

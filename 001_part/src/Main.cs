@@ -33,6 +33,8 @@ public class Main : MonoBehaviour
         ExceedFriend.AddListener();
         yield return UIFreeSpins.Initialize();
         yield return WheelSurprise.Initialize();
+        WebScoketClient client = new WebScoketClient();
+        CoroutineProxy.Start(client.Heartbeat());
     }
 
     static void OnLogin(JsonData json)
@@ -45,6 +47,14 @@ public class Main : MonoBehaviour
         Global.wheelData.maxTili = JsonUtils.GetInt(json, "maxTili");
         Global.islandData.islandId = JsonUtils.GetInt(json, "islandId");
         Global.isGuest = JsonUtils.GetInt(json, "isGuest") == 1;
+        Global.islandData.ParseBuildings(JsonUtils.GetJson(json, "planet"));
+        foreach (JsonData item in JsonUtils.GetArray(json, "pets"))
+        {
+            Pet pet = new Pet();
+            pet.id = JsonUtils.GetInt(item, "id");
+            pet.UpdateMpAndTime(item);
+            Pet.datas[pet.id] = pet;
+        }
         Debug.Log("Logged in as " + Global.userData.uid);
     }
 

@@ -4,7 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.WebSockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using LitJson;
@@ -13,7 +15,9 @@ public class GameServer
 {
     public JsonData state;
     public string url;
+    public List<string> received = new List<string>();
     HttpListener listener = new HttpListener();
+    List<WebSocket> sockets = new List<WebSocket>();
 
     public GameServer(int port)
     {
@@ -46,14 +50,88 @@ public class GameServer
             {
                 return;
             }
+            if (context.Request.IsWebSocketRequest)
+            {
+                Task.Run(() => Talk(context));
+                continue;
+            }
             string body = new StreamReader(context.Request.InputStream).ReadToEnd();
             JsonData answer;
+            lock (received)
+                received.Add(context.Request.Url.AbsolutePath.Trim('/'));
             lock (this)
                 answer = Answer(context.Request.Url.AbsolutePath.Trim('/'), HttpUtility.ParseQueryString(body));
             byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJson());
             context.Response.ContentType = "application/json";
+            context.Response.KeepAlive = false;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
+        }
+    }
+
+    // The socket: login is answered with LoginSucc and hb with hb. What clients send (socket messages and
+    // request paths) is kept in received.
+    async Task Talk(HttpListenerContext context)
+    {
+        WebSocket socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
+        lock (sockets)
+            sockets.Add(socket);
+        byte[] buffer = new byte[8192];
+        try
+        {
+            while (socket.State == WebSocketState.Open)
+            {
+                WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+                    break;
+                }
+                string message = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                lock (received)
+                    received.Add(message);
+                string type = MessageType(message);
+                if (type == "login")
+                    Send(socket, "{\"msgType\":\"LoginSucc\"}");
+                else if (type == "hb")
+                    Send(socket, "{\"msgType\":\"hb\"}");
+            }
+        }
+        catch (WebSocketException)
+        {
+        }
+        lock (sockets)
+            sockets.Remove(socket);
+    }
+
+    static string MessageType(string message)
+    {
+        JsonData json = JsonMapper.ToObject(message);
+        return json.ContainsKey("msgType") ? (string)json["msgType"] : "";
+    }
+
+    static void Send(WebSocket socket, string line)
+    {
+        lock (socket)
+            socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(line)), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+    }
+
+    // Sends the line to every connected client.
+    public void Push(string line)
+    {
+        lock (sockets)
+            foreach (WebSocket socket in sockets)
+                Send(socket, line);
+    }
+
+    // Drops every client's link, as a server going away does.
+    public void DropSockets()
+    {
+        lock (sockets)
+        {
+            foreach (WebSocket socket in sockets)
+                socket.CloseOutputAsync(WebSocketCloseStatus.EndpointUnavailable, "going away", CancellationToken.None).Wait();
+            sockets.Clear();
         }
     }
 
@@ -67,6 +145,7 @@ public class GameServer
             case "user/login":
                 foreach (string key in player.Keys)
                     answer[key] = player[key];
+                answer["socketUrl"] = url.Replace("http:", "ws:") + "socket";
                 return answer;
             case "userfriend/list":
                 answer["list"] = state["friends"];

@@ -197,3 +197,12 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { }
     }
 }
+
+namespace UnityEngine
+{
+    // There is no device to shake here: a vibration is logged.
+    public static class Handheld
+    {
+        public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
+    }
+}

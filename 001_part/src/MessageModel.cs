@@ -1,0 +1,7 @@
+/// <summary>
+/// The message box's counts: SystemRewardCount is the number of unread system rewards.
+/// </summary>
+public class MessageModel
+{
+    public int SystemRewardCount;
+}
