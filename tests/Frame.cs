@@ -14,6 +14,8 @@ public abstract class Frame : IDisposable
     protected Frame()
     {
         PlayerLoop.Reset();
+        Global.userData = new UserData();
+        Global.wheelData = new WheelData();
     }
 
     protected GameServer server;

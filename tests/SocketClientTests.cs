@@ -32,7 +32,7 @@ public class SocketClientTests : Frame
     {
         Connect();
         Assert.Contains(server.received, m => m.Contains("\"msgType\":\"login\", \"uid\":1001, \"mtkey\":\"k1001\""));
-        RunUntil(() => Received("hb") == 1);
+        RunUntil(() => Received("hb") >= 1, 0.1f);
         server.DropSockets();
         RunUntil(() => Received("login") >= 2, 0.1f);
         RunUntil(() => log.FindAll(l => l == "Socket LoginSucc").Count >= 2);

@@ -48,6 +48,7 @@ public class Main : MonoBehaviour
         Global.islandData.islandId = JsonUtils.GetInt(json, "islandId");
         Global.isGuest = JsonUtils.GetInt(json, "isGuest") == 1;
         Global.islandData.ParseBuildings(JsonUtils.GetJson(json, "planet"));
+        MapModel.Instance = new MapModel(JsonUtils.GetJson(json, "map"));
         foreach (JsonData item in JsonUtils.GetArray(json, "pets"))
         {
             Pet pet = new Pet();

@@ -163,6 +163,9 @@ public class GameServer
                     if (ids.Contains((int)friend["uid"]))
                         friend["send"] = 0;
                 return answer;
+            case "map/fish":
+                answer["fish"] = state["fishPerDay"];
+                return answer;
             case "surpriseForZp/get":
                 player["money"] = long.Parse(player["money"].ToString()) + long.Parse(form["money"] ?? "0");
                 answer["data"] = new JsonData();
