@@ -18,9 +18,7 @@ public class Horn : MonoBehaviour
     {
         if (mInstance == null)
         {
-            mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/Horn")).GetComponent<Horn>();
-            if (Global.canvas != null)
-                mInstance.transform.SetParent(Global.canvas.transform, false);
+            mInstance = Utils.LoadUI<Horn>("Prefabs/UI/Horn");
         }
         mInstance.gameObject.SetActive(true);
         mInstance.text.text = message;

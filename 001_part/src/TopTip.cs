@@ -18,9 +18,7 @@ public class TopTip : MonoBehaviour
         {
             if (mInstance == null)
             {
-                mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/TopTip")).GetComponent<TopTip>();
-                if (Global.canvas != null)
-                    mInstance.transform.SetParent(Global.canvas.transform, false);
+                mInstance = Utils.LoadUI<TopTip>("Prefabs/UI/TopTip");
             }
             return mInstance;
         }

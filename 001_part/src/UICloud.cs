@@ -16,9 +16,7 @@ public class UICloud : MonoBehaviour
         {
             if (mInstance == null)
             {
-                mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/UICloud")).GetComponent<UICloud>();
-                if (Global.canvas != null)
-                    mInstance.transform.SetParent(Global.canvas.transform, false);
+                mInstance = Utils.LoadUI<UICloud>("Prefabs/UI/UICloud");
             }
             return mInstance;
         }

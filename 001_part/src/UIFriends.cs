@@ -12,9 +12,7 @@ public class UIFriends : MonoBehaviour
     {
         if (mInstance == null)
         {
-            mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/UIFriends")).GetComponent<UIFriends>();
-            if (Global.canvas != null)
-                mInstance.transform.SetParent(Global.canvas.transform, false);
+            mInstance = Utils.LoadUI<UIFriends>("Prefabs/UI/UIFriends");
         }
         CoroutineProxy.Start(mInstance.popUp.Show());
     }

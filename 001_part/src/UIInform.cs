@@ -18,9 +18,7 @@ public class UIInform : MonoBehaviour
     {
         if (mInstance == null)
         {
-            mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/UIInform")).GetComponent<UIInform>();
-            if (Global.canvas != null)
-                mInstance.transform.SetParent(Global.canvas.transform, false);
+            mInstance = Utils.LoadUI<UIInform>("Prefabs/UI/UIInform");
         }
         mInstance.text.text = string.Format(Language.GetText("UI.Inform." + type), name, building, money, petIds == null ? 0 : petIds.Count);
         mInstance.wanted.SetActive(isWanted);

@@ -12,9 +12,7 @@ public class UIQuit : MonoBehaviour
     {
         if (mInstance == null)
         {
-            mInstance = Instantiate(Resources.Load<GameObject>("Prefabs/UI/UIQuit")).GetComponent<UIQuit>();
-            if (Global.canvas != null)
-                mInstance.transform.SetParent(Global.canvas.transform, false);
+            mInstance = Utils.LoadUI<UIQuit>("Prefabs/UI/UIQuit");
         }
         CoroutineProxy.Start(mInstance.popUp.Show());
     }

@@ -29,5 +29,14 @@ public static class Utils
     // The server sends text with escaped line breaks.
     public static string ConvertText(string text) { return text.Replace("\\n", "\n"); }
 
+    // A screen made from its prefab, on the canvas.
+    public static T LoadUI<T>(string path) where T : Component
+    {
+        T screen = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path)).GetComponent<T>();
+        if (Global.canvas != null)
+            screen.transform.SetParent(Global.canvas.transform, false);
+        return screen;
+    }
+
     public static long ConvertUTCDateTimeInt(DateTime time) { return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeSeconds(); }
 }

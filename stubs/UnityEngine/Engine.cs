@@ -25,7 +25,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, WindowsPlayer, Android, IPhonePlayer, WebGLPlayer }
+    public enum RuntimePlatform { WindowsEditor, OSXEditor, Android, IPhonePlayer, WebGLPlayer }
 
     public static class Application
     {

@@ -12,8 +12,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles;
         public Vector3 localScale = Vector3.one;
 
-        public Vector3 position { get { return localPosition; } set { localPosition = value; } }
-
         public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public Transform parent { get { return mParent; } set { SetParent(value); } }
