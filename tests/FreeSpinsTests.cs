@@ -77,20 +77,65 @@ public class FreeSpinsTests : Frame
         Assert.Equal(3, (int)server.state["haveGot"]);
     }
 
-    [Theory]
-    [InlineData(50, 0, "Your spins are full.")]
-    [InlineData(30, 10, "You can collect 10 gifts a day.")]
-    public void AllButtonOnlySendsAtFullEnergyOrTheDailyCap(int energy, int haveGot, string tip)
+    [Fact]
+    public void AllButtonOnlySendsAtFullEnergy()
     {
         StartServer();
-        server.state["player"]["tili"] = energy;
-        server.state["haveGot"] = haveGot;
+        server.state["player"]["tili"] = 50;
         Open();
         panel.Find("Container/All").GetComponent<Button>().onClick.Invoke();
-        RunUntil(() => Tip() == tip);
+        RunUntil(() => Tip() == "Your spins are full.");
         Assert.Equal(0, (int)server.state["friends"][0]["send"]);
         Assert.Equal(1, (int)server.state["friends"][0]["get"]);
-        Assert.Equal(energy, Global.wheelData.energy);
+        Assert.Equal(50, Global.wheelData.energy);
+    }
+
+    // The counter and the all button's cap check follow each gift collected, not only the last fetch.
+    [Fact]
+    public void CollectingCountsTowardsTheDailyCap()
+    {
+        StartServer();
+        server.state["haveGot"] = 9;
+        Open();
+        Text counter = panel.Find("Container/All").GetComponentInChildren<Text>(true);
+        Assert.Equal("9/10", counter.text);
+        Row("Anna").Get.onClick.Invoke();
+        RunUntil(() => counter.text == "10/10");
+
+        panel.Find("Container/All").GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => Tip() == "You can collect 10 gifts a day.");
+        Assert.Equal(0, (int)server.state["friends"][0]["send"]);
+        Assert.Single(server.received.FindAll(path => path == "userfriend/get"));
+        Assert.Equal(1, (int)server.state["friends"][1]["get"]);
+    }
+
+    // A collected bonus gift is no longer counted or asked for, and a reopened panel offers a new one.
+    [Fact]
+    public void CollectedBonusIsLeftOutUntilTheNextOpening()
+    {
+        StartServer();
+        Open();
+        UIFreeSpinsBoom boom = Boom();
+        boom.Get.GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => boom.Hook.activeSelf);
+        Assert.Equal(35, Global.wheelData.energy);
+
+        Button all = panel.Find("Container/All").GetComponent<Button>();
+        all.onClick.Invoke();
+        RunUntil(() => Global.wheelData.energy == 37);
+        Assert.Equal("+2", panel.Find("Container/Add").GetComponent<Text>().text);
+        all.onClick.Invoke();
+        RunUntil(() => Tip() == Language.GetText("UI.FreeSpins.CanNotGet"));
+        Assert.Equal(2, server.received.FindAll(path => path == "userfriend/get").Count);
+
+        UIFreeSpins.Hide();
+        RunUntil(() => !boom.gameObject.activeSelf);
+        Assert.Equal(0, UIFreeSpins.model.canGetCount);
+
+        server.state["boom"] = 1;
+        UIFreeSpins.Show();
+        RunUntil(() => panel.Find("Container/List").childCount == 3 && boom.Get.activeSelf);
+        Assert.False(boom.Hook.activeSelf);
     }
 
     [Fact]

@@ -44,6 +44,14 @@ public class FreeSpinsModel
         UpdateGetNum();
     }
 
+    // A collected gift counts against today's cap; id 0 is the bonus gift, which is then gone.
+    public void Collected(int id)
+    {
+        haveGot++;
+        if (id == 0)
+            canGetBoom = false;
+    }
+
     public void UpdateGetNum()
     {
         canGetCount = canGetBoom ? 1 : 0;

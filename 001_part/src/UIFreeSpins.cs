@@ -358,6 +358,7 @@ public class UIFreeSpins : MonoBehaviour
         // notice instead of "+n".
         isBeyond = succList.Count < askCount;
 
+        succList.ForEach(model.Collected);
         UpdateTili(JsonUtils.GetInt(json, "tili"));
         foreach (var info in model.datas)
         {
@@ -557,6 +558,7 @@ public class UIFreeSpins : MonoBehaviour
         // Only collecting changes energy. Sending returns no energy.
         if (type == SpinsChangeType.Get)
         {
+            model.Collected(id);
             UpdateTili(JsonUtils.GetInt(json, "tili"));
         }
     }

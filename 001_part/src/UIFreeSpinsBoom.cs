@@ -78,10 +78,12 @@ public class UIFreeSpinsBoom : FreeSpinsBase
     }
 
     /// <summary>
-    /// Listeners are cleared here because OnEnable adds one on every activation.
+    /// Listeners are cleared here because OnEnable adds one on every activation, and the next
+    /// activation waits for a fresh Init.
     /// </summary>
     void OnDisable()
     {
+        isInited = false;
         BtnGet.onClick.RemoveAllListeners();
         Get.SetActive(false);
         Hook.SetActive(false);
