@@ -28,9 +28,9 @@ public class NudgeFriendsTests : Frame
         Settle();
     }
 
-    void Show(int rows)
+    void Show(int rows, UnityEngine.Events.UnityAction onClose = null)
     {
-        UINudgeFriends.Show();
+        UINudgeFriends.Show(onClose);
         RunUntil(() => Object.FindObjectOfType<UINudgeFriends>() != null);
         popup = Object.FindObjectOfType<UINudgeFriends>().transform;
         RunUntil(() => List().childCount == rows && List().GetChild(0).gameObject.activeSelf);
@@ -85,6 +85,36 @@ public class NudgeFriendsTests : Frame
         Assert.False(popup.Find("Container/Wrapper/FriendNudge").gameObject.activeSelf);
         RunUntil(() => Global.wheelData.energy == 40);
         Assert.Equal(1, (int)server.state["recall"][0]["recalled"]);
+    }
+
+    [Fact]
+    public void CloseButtonOnTheListEndsThePopup()
+    {
+        Open(3);
+        bool closed = false;
+        Show(3, () => closed = true);
+        Click(popup.Find("Close"));
+        RunUntil(() => closed);
+        Assert.True(popup == null);
+    }
+
+    [Fact]
+    public void EmptyRecallListShowsEveryFriendIsBack()
+    {
+        EventCenter.Invoke("Logout");
+        StartServer();
+        foreach (LitJson.JsonData friend in server.state["recall"])
+            friend["recalled"] = 1;
+        Host.BuildScene();
+        RunUntil(() => Global.userData.uid != 0);
+        List<string> errors = new List<string>();
+        Application.logMessageReceived = (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+        UINudgeFriends.Show();
+        RunUntil(() => Object.FindObjectOfType<UINudgeFriends>() != null && Object.FindObjectOfType<UINudgeFriends>()._friendNudgedAll.activeSelf);
+        Settle();
+        Application.logMessageReceived = null;
+        Assert.Empty(errors);
+        Assert.False(Object.FindObjectOfType<UINudgeFriends>()._mask.activeSelf);
     }
 
     [Fact]

@@ -254,7 +254,8 @@ public class UINudgeFriends : MonoBehaviour
 		}
 
 		// Panel priority is: rewarded, then everyone recalled, then request pending or no list
-		// yet, then the friend list. Guests always get the connect panel.
+		// yet, then the friend list; an empty list shows that every friend is back. Guests always
+		// get the connect panel.
 		GameObject currentShowObject = null;
 		if (!Global.isGuest) {
 			_head.ShowSpins();
@@ -266,6 +267,8 @@ public class UINudgeFriends : MonoBehaviour
 				currentShowObject = _mask;
 			} else if(currentFriends.Count > 0) {
 				currentShowObject = _friendNudge;
+			} else {
+				currentShowObject = _friendNudgedAll;
 			}
 		} else {
 			_head.ShowFB();
