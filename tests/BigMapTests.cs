@@ -11,7 +11,8 @@ public class BigMapTests : Frame
     // Logs in through the program's start, which reads the map, then builds the map as the scene holds it.
     void Open(ToMapType toMapType, bool wait = true)
     {
-        StartServer();
+        if (server == null)
+            StartServer();
         Host.BuildScene();
         RunUntil(() => Global.userData.uid != 0);
         GameObject skyObject = new GameObject("Sky_Mod_001");
@@ -152,9 +153,23 @@ public class BigMapTests : Frame
         Assert.Equal(At(1), map.Rotation, 5);
     }
 
+    // Every unlocked island comes from its own bundle; the rest are locked.
+    [Fact]
+    public void SixUnlockedIslandsLoadFromTheirBundles()
+    {
+        StartServer();
+        server.state["player"]["map"]["unlocked"] = 6;
+        Open(ToMapType.Normal);
+        for (int island = 1; island <= 6; island++)
+            Assert.Null(Island(island).GetComponent<FindNewIslandLock>());
+        Assert.NotNull(Island(7).GetComponent<FindNewIslandLock>());
+    }
+
     [Fact]
     public void FindNewIslandRevealsTheNewIslandAlongItsRoad()
     {
+        StartServer();
+        server.state["player"]["map"]["islands"].Add(LitJson.JsonMapper.ToObject("{\"friends\": [{\"name\": \"Dan\"}]}"));
         Open(ToMapType.FindNewIsland);
         GameObject cover = map.isLandRoot.transform.Find("LockIsland3D(Clone)").gameObject;
         Assert.False(Island(3).activeSelf);
@@ -170,6 +185,11 @@ public class BigMapTests : Frame
         Assert.True(Island(3).activeSelf);
         Assert.False(cover.activeSelf);
         Assert.Equal(At(3), map.Rotation, 5);
+
+        // The cover stays under the islands' root; friends' heads still go to their own island.
+        map.canMove = true;
+        map.MoveToIsLand(5);
+        Assert.Equal("Dan", Island(5).transform.GetChild(0).Find("FriendForMap(Clone)/Head0/Name").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

@@ -547,7 +547,7 @@ public class BigMapSlideControl : MonoBehaviour
 		// Friend info is shown only for islands past the unlocked range.
 		if (currentIslandNum > MapModel.Instance.MaxMapNum)
 		{
-			StartCoroutine(friendUI.GetComponent<FriendForMap>().initfriendData(MapModel.Instance.IslandInfos[currentIslandNum - 1].Friends, isLandRoot.transform.GetChild(GetCurrentIslandNumber() - 1).GetChild(0)));
+			StartCoroutine(friendUI.GetComponent<FriendForMap>().initfriendData(MapModel.Instance.IslandInfos[currentIslandNum - 1].Friends, isLands[GetCurrentIslandNumber() - 1].transform.GetChild(0)));
 		}
 	}
 	
