@@ -58,6 +58,8 @@ public class BigMapTests : Frame
     [Fact]
     public void IslandsLoadAndTheHarboursFollowTheCurrentIsland()
     {
+        StartServer();
+        server.state["player"]["map"]["islands"][1]["level"] = 3;
         Open(ToMapType.Normal);
         Assert.Equal(14, map.isLandRoot.transform.childCount);
         Assert.Null(Island(3).GetComponent<FindNewIslandLock>());
@@ -71,7 +73,8 @@ public class BigMapTests : Frame
         map.MoveToIsLand(map.GetIsland_For_IntoMap());
         Assert.Equal(At(2), map.Rotation, 5);
         Transform harbour = map.shipPosition.transform.GetChild(1).GetChild(0);
-        Assert.Equal(1, harbour.GetComponent<MapGangkou>().level);
+        Assert.True(harbour.Find("Ship3").gameObject.activeSelf);
+        Assert.False(harbour.Find("Ship1").gameObject.activeSelf);
         Assert.Equal(1, map.shipPosition.transform.GetChild(2).childCount);
         Assert.Equal(0, map.shipPosition.transform.GetChild(3).childCount);
 

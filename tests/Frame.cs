@@ -59,22 +59,16 @@ public abstract class Frame : IDisposable
             PlayerLoop.RunFrame(delta);
     }
 
-    // Gives requests in flight time to be answered, and the game frames to take the answers.
+    // Plays frames until no coroutine waits on a request, so every answer sent for has been taken.
     protected static void Settle()
     {
-        Thread.Sleep(200);
-        Run(2);
+        RunUntil(() => !PlayerLoop.coroutines.Exists(c => !c.done && c.waitingOn is HTTPOperation));
     }
 
     // Sets a field as the scene or the inspector would, private ones included.
     protected static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    protected static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
     protected static GameObject Child(GameObject parent, string name)

@@ -147,6 +147,7 @@ public class FreeSpinsTests : Frame
         RunUntil(() => Global.isGuest);
         Run(5);
         Assert.Null(Object.FindObjectOfType<UIFreeSpins>());
+        UIFreeSpins.model.canGetCount = 2;
         UIFreeSpins.Show();
         Run(20);
         Assert.True(Object.FindObjectOfType<UIFriends>().popUp.gameObject.activeSelf);

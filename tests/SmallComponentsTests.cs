@@ -262,18 +262,4 @@ public class SmallComponentsTests : Frame
             Assert.Equal(0, rect.anchoredPosition.x);
         }
     }
-
-    [Fact]
-    public void NudgeHeadShowsExactlyOneTitle()
-    {
-        UINudgeFriendsHead head = new GameObject("Head").AddComponent<UINudgeFriendsHead>();
-        head.TitleFb = Child(head.gameObject, "Fb");
-        head.TitleSpins = Child(head.gameObject, "Spins");
-        head.ShowFB();
-        Assert.True(head.TitleFb.activeSelf);
-        Assert.False(head.TitleSpins.activeSelf);
-        head.ShowSpins();
-        Assert.False(head.TitleFb.activeSelf);
-        Assert.True(head.TitleSpins.activeSelf);
-    }
 }

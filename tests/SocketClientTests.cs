@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using BestHTTP.WebSocket;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,11 +20,14 @@ public class SocketClientTests : Frame
 
     int Received(string type) { return server.received.FindAll(m => m.Contains("\"msgType\":\"" + type + "\"")).Count; }
 
+    // Pushes the message and plays frames until the client's socket has handed it to the client.
     void Push(string json)
     {
-        int before = log.Count;
+        List<string> arrived = new List<string>();
+        WebSocket socket = (WebSocket)typeof(WebScoketClient).GetField("mSocket", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        socket.OnMessage += (ws, message) => arrived.Add(message);
         server.Push(json);
-        RunUntil(() => log.Count > before);
+        RunUntil(() => arrived.Contains(json));
     }
 
     static string Inform() { return Object.FindObjectOfType<UIInform>().text.text; }

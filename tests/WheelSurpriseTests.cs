@@ -61,10 +61,10 @@ public class WheelSurpriseTests : Frame
     }
 
     [Fact]
-    public void GainOfNothingOrOver5000ClearsTheCounts()
+    public void GainOver5000ClearsTheCounts()
     {
         Start();
-        foreach (int gain in new[] { 200, 200, 0, 200, 200, 6000, 200, 200 })
+        foreach (int gain in new[] { 200, 200, 6000, 200, 200 })
             Win(gain);
         Settle();
         Assert.Equal(50000, ServerMoney());

@@ -7,11 +7,9 @@ using UnityEngine;
 public class MapGangkou : MonoBehaviour
 {
     public GameObject[] ships;
-    public int level;
 
     public void SetLevel(int level)
     {
-        this.level = level;
         for (int i = 0; i < ships.Length; i++)
             ships[i].SetActive(i == level - 1);
     }

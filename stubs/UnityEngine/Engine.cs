@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -39,12 +39,11 @@ namespace UnityEngine
         public static void Quit() { quitRequested = true; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved, Stationary }
 
     public struct Touch
     {
         public TouchPhase phase;
-        public Vector2 position;
     }
 
     // The player's hand, set by the host or a test.
@@ -88,24 +87,13 @@ namespace UnityEngine
         public RequireComponent(Type type) { this.type = type; }
     }
 
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
 
     public class Texture : Object { }
 
     public class RenderTexture : Texture
     {
-        public int width;
-        public int height;
-        public int depth;
-
-        public RenderTexture() { }
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
+        public RenderTexture(int width, int height, int depth) { }
     }
 
     public class Sprite : Object { }
@@ -170,12 +158,10 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    // Plays no animation here: a trigger is only kept, as the last one set.
+    // Plays no animation here.
     public class Animator : Behaviour
     {
-        public string lastTrigger;
-
-        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetTrigger(string name) { }
     }
 }
 

@@ -165,7 +165,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal bool done;
         Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        object waitingOn;
+        internal object waitingOn;
         int yieldFrame;
         float yieldTime;
 

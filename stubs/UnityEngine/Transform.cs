@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
-        public Transform parent { get { return mParent; } set { SetParent(value); } }
+        public Transform parent { get { return mParent; } }
 
         public Transform root { get { return mParent == null ? this : mParent.root; } }
 

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: WWW posts its form for real with HttpClient; the coroutine that
-// yields it waits until the answer is in.
+// Stand-in for the Unity engine: WWW posts its form for real with HttpClient; isDone tells when the
+// answer is in.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -16,7 +16,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW
     {
         static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
@@ -47,7 +47,5 @@ namespace UnityEngine
         public string text { get { return mText; } }
 
         public string error { get { return mError; } }
-
-        public override bool keepWaiting { get { return !done; } }
     }
 }

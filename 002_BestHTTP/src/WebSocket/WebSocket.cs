@@ -1,3 +1,5 @@
+// Written for this program, not one of BestHTTP's files: the WebSocket the game calls, on
+// System.Net.WebSockets.ClientWebSocket.
 using System;
 using System.Net.WebSockets;
 using System.Text;
