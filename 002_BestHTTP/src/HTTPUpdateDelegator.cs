@@ -6,27 +6,26 @@ namespace BestHTTP
 {
     /// <summary>
     /// Hands what the network threads report to the main thread, on a hidden object updated by the
-    /// player loop.
+    /// player loop. What is reported to a delegator that is gone is dropped.
     /// </summary>
     public sealed class HTTPUpdateDelegator : MonoBehaviour
     {
         static HTTPUpdateDelegator instance;
-        static ConcurrentQueue<Action> pending = new ConcurrentQueue<Action>();
+        ConcurrentQueue<Action> pending = new ConcurrentQueue<Action>();
 
-        // Called on the main thread before anything is reported; a new delegator drops what was
-        // reported to the one before it.
-        public static void CheckInstance()
+        // Called on the main thread before anything is reported; gives the delegator to report to.
+        public static HTTPUpdateDelegator CheckInstance()
         {
             if (instance == null)
             {
-                pending = new ConcurrentQueue<Action>();
                 GameObject go = new GameObject("HTTP Update Delegator");
                 DontDestroyOnLoad(go);
                 instance = go.AddComponent<HTTPUpdateDelegator>();
             }
+            return instance;
         }
 
-        public static void Post(Action action)
+        public void Post(Action action)
         {
             pending.Enqueue(action);
         }

@@ -32,9 +32,16 @@ public class GameServer
         Task.Run(Serve);
     }
 
+    // A socket's link that is already gone can make closing throw; the listener is closed all the same.
     public void Stop()
     {
-        listener.Close();
+        try
+        {
+            listener.Close();
+        }
+        catch (ObjectDisposedException)
+        {
+        }
     }
 
     async Task Serve()

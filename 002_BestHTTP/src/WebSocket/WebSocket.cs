@@ -29,6 +29,7 @@ namespace BestHTTP.WebSocket
         public Uri Uri { get; private set; }
 
         ClientWebSocket client;
+        HTTPUpdateDelegator delegator;
         Task sending = Task.CompletedTask;
 
         public WebSocket(Uri uri)
@@ -40,7 +41,7 @@ namespace BestHTTP.WebSocket
 
         public void Open()
         {
-            HTTPUpdateDelegator.CheckInstance();
+            delegator = HTTPUpdateDelegator.CheckInstance();
             client = new ClientWebSocket();
             Task.Run(Run);
         }
@@ -50,7 +51,7 @@ namespace BestHTTP.WebSocket
             try
             {
                 await client.ConnectAsync(Uri, CancellationToken.None);
-                HTTPUpdateDelegator.Post(() => { if (OnOpen != null) OnOpen(this); });
+                delegator.Post(() => { if (OnOpen != null) OnOpen(this); });
                 byte[] buffer = new byte[8192];
                 StringBuilder text = new StringBuilder();
                 while (true)
@@ -60,7 +61,7 @@ namespace BestHTTP.WebSocket
                     {
                         UInt16 code = (UInt16)(result.CloseStatus ?? WebSocketCloseStatus.Empty);
                         string reason = result.CloseStatusDescription;
-                        HTTPUpdateDelegator.Post(() => { if (OnClosed != null) OnClosed(this, code, reason); });
+                        delegator.Post(() => { if (OnClosed != null) OnClosed(this, code, reason); });
                         return;
                     }
                     text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
@@ -68,14 +69,14 @@ namespace BestHTTP.WebSocket
                     {
                         string message = text.ToString();
                         text.Clear();
-                        HTTPUpdateDelegator.Post(() => { if (OnMessage != null) OnMessage(this, message); });
+                        delegator.Post(() => { if (OnMessage != null) OnMessage(this, message); });
                     }
                 }
             }
             catch (Exception e)
             {
                 if (client.State != WebSocketState.Closed)
-                    HTTPUpdateDelegator.Post(() => { if (OnError != null) OnError(this, e); });
+                    delegator.Post(() => { if (OnError != null) OnError(this, e); });
             }
         }
 
