@@ -15,14 +15,21 @@ public class NudgeFriendsTests : Frame
 
     static void Click(Transform t) { t.GetComponent<Button>().onClick.Invoke(); }
 
-    // Logs out what an earlier test cached, logs in through the program's start, then opens the popup until it lists the friends to recall.
-    void Open(int rows)
+    // Logs out what an earlier test cached, then logs in through the program's start.
+    void LogIn()
     {
         EventCenter.Invoke("Logout");
-        StartServer();
+        if (server == null)
+            StartServer();
         Host.BuildScene();
         RunUntil(() => Global.userData.uid != 0);
-        Show(rows);
+    }
+
+    // Logs in, then opens the popup until it lists the friends to recall.
+    void Open(int rows, UnityEngine.Events.UnityAction onClose = null)
+    {
+        LogIn();
+        Show(rows, onClose);
         // Show and the popup's Start each fetch the list; every answer must be in before the player acts.
         RunUntil(() => server.received.FindAll(r => r == "callBackAction/getCallBackList").Count == 3);
         Settle();
@@ -90,9 +97,8 @@ public class NudgeFriendsTests : Frame
     [Fact]
     public void CloseButtonOnTheListEndsThePopup()
     {
-        Open(3);
         bool closed = false;
-        Show(3, () => closed = true);
+        Open(3, () => closed = true);
         Click(popup.Find("Close"));
         RunUntil(() => closed);
         Assert.True(popup == null);
@@ -101,12 +107,10 @@ public class NudgeFriendsTests : Frame
     [Fact]
     public void EmptyRecallListShowsEveryFriendIsBack()
     {
-        EventCenter.Invoke("Logout");
         StartServer();
         foreach (LitJson.JsonData friend in server.state["recall"])
             friend["recalled"] = 1;
-        Host.BuildScene();
-        RunUntil(() => Global.userData.uid != 0);
+        LogIn();
         List<string> errors = new List<string>();
         Application.logMessageReceived = (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
         UINudgeFriends.Show();
