@@ -1,16 +1,11 @@
-using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The server's announcement, scrolling across the top of the screen for a while.
 /// </summary>
-public class Horn : MonoBehaviour
+public class Horn : TimedMessage
 {
     static Horn mInstance;
-    public Text text;
-    public float showTime = 5f;
-    Coroutine hiding;
 
     public static bool visible { get { return mInstance != null && mInstance.gameObject.activeSelf; } }
 
@@ -20,16 +15,6 @@ public class Horn : MonoBehaviour
         {
             mInstance = Utils.LoadUI<Horn>("Prefabs/UI/Horn");
         }
-        mInstance.gameObject.SetActive(true);
-        mInstance.text.text = message;
-        if (mInstance.hiding != null)
-            mInstance.StopCoroutine(mInstance.hiding);
-        mInstance.hiding = mInstance.StartCoroutine(mInstance.HideLater());
-    }
-
-    IEnumerator HideLater()
-    {
-        yield return new WaitForSeconds(showTime);
-        gameObject.SetActive(false);
+        mInstance.ShowMessage(message);
     }
 }
