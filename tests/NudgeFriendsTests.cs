@@ -94,6 +94,46 @@ public class NudgeFriendsTests : Frame
         Assert.Equal(1, (int)server.state["recall"][0]["recalled"]);
     }
 
+    // A hundred selected friends go out in two invite dialogs of fifty, and every one is recalled.
+    [Fact]
+    public void NudgeInvitesFiftyFriendsADialog()
+    {
+        StartServer();
+        for (int i = 0; i < 97; i++)
+        {
+            LitJson.JsonData friend = new LitJson.JsonData();
+            friend["uid"] = (100 + i).ToString();
+            friend["name"] = "Friend" + i;
+            friend["siteuid"] = "fb" + (100 + i);
+            friend["recalled"] = 0;
+            server.state["recall"].Add(friend);
+        }
+        Open(100);
+        int requests = FacebookDelegate.lastRequest;
+        Click(popup.Find("Container/Wrapper/FriendNudge/Nudge"));
+        Assert.Equal(requests + 2, FacebookDelegate.lastRequest);
+        RunUntil(() => popup.Find("Container/Wrapper/GetReward").gameObject.activeSelf);
+        Settle();
+        foreach (LitJson.JsonData friend in server.state["recall"])
+            Assert.Equal(1, (int)friend["recalled"]);
+    }
+
+    // The back key closes the popup once: one close for the window stack, one close callback.
+    [Fact]
+    public void BackKeyClosesThePopupOnce()
+    {
+        int closed = 0;
+        BackInfo back = null;
+        List<string> closes = new List<string>();
+        EventCenter.AddListener("WindowChange", info => back = (BackInfo)info);
+        EventCenter.AddListener("CloseWindow", info => closes.Add(((BackInfo)info).name));
+        Open(3, () => closed++);
+        back.close();
+        RunUntil(() => popup == null);
+        Assert.Equal(1, closed);
+        Assert.Equal(new string[] { "UI_FriendsNudge" }, closes);
+    }
+
     [Fact]
     public void CloseButtonOnTheListEndsThePopup()
     {

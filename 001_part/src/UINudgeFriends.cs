@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 using UnityEngine.UI;
 using Holoville.HOTween;
@@ -136,7 +137,7 @@ public class UINudgeFriends : MonoBehaviour
 	
 	static void OnLogout(object o)
 	{
-		EventCenter.RemoveListener("BindAccount", OnLogout);
+		EventCenter.RemoveListener("Logout", OnLogout);
 		isShow = false;
 		currentShow = false;
 		
@@ -154,13 +155,13 @@ public class UINudgeFriends : MonoBehaviour
 	
 	public static void Init()
 	{
+		// Energy of 5 or less marks this opening as energy-triggered, and Show then sets
+		// _hasOpened.
+		isNoTiliTrigger = Global.wheelData.energy <= 5;
 		if (_root == null)
 		{
 			Initialize();
 		}
-		// Energy of 5 or less marks this opening as energy-triggered, and Show then sets
-		// _hasOpened.
-		isNoTiliTrigger = Global.wheelData.energy <= 5;
 	}
 	
 	public static void Initialize()
@@ -428,7 +429,7 @@ public class UINudgeFriends : MonoBehaviour
 	
 	void OnBtnBackHide()
 	{
-		StartCoroutine(_Hide());
+		Hide();
 	}
 	
 	public IEnumerator _Hide()
@@ -678,10 +679,10 @@ public class UINudgeFriends : MonoBehaviour
 			allNudgeUnity = true;
 		}
 
+		// Holds every selected siteuid across all batches; each batch of facebookDialogCount gets
+		// its own invite below.
+		_nudgeUIDArray = (String[])SiteUids.ToArray(typeof(String));
 		if (toUIDs.Length > 0) {
-			// Holds every selected siteuid across all batches. The queued uid strings are only
-			// counted below.
-			_nudgeUIDArray = (String[])SiteUids.ToArray(typeof(String));
 			Toids.Enqueue(toUIDs);
 		}
 		
@@ -689,7 +690,10 @@ public class UINudgeFriends : MonoBehaviour
 		{
 			totalInviteNum = 0;
 			//invite app Request
-			FacebookInvite(_nudgeUIDArray);
+			for (int i = 0; i < _nudgeUIDArray.Length; i += facebookDialogCount)
+			{
+				FacebookInvite(_nudgeUIDArray.Skip(i).Take(facebookDialogCount).ToArray());
+			}
 		}
 	}
 	
@@ -715,11 +719,11 @@ public class UINudgeFriends : MonoBehaviour
 
             }
 			// A failed parse leaves jsonData null, so nothing is removed or reported. On success
-			// every requested siteuid is reported, not only those in resultTo.
+			// the siteuids the request went to (resultTo) are reported.
 			if (jsonData != null && resultTo != null)
 			{
 				System.Collections.ArrayList reportList = new System.Collections.ArrayList();
-                foreach(var s in to) 
+                foreach(var s in resultTo) 
 				{
 					reportList.Add(s);
 					inviteNum ++;
