@@ -360,6 +360,7 @@ public class UIFreeSpins : MonoBehaviour
 
         succList.ForEach(model.Collected);
         UpdateTili(JsonUtils.GetInt(json, "tili"));
+        if (model.datas != null)
         foreach (var info in model.datas)
         {
             if (succList.Contains(info.uid))
@@ -462,7 +463,8 @@ public class UIFreeSpins : MonoBehaviour
 
         Fivethings.ChangeStatus("SendFreeSpins");
 
-        // On success every row is marked as sent, not just the ones in puid.
+        // On success every row is marked as sent, not just the ones in puid, while the panel has them.
+        if (model.datas != null)
         foreach (var info in model.datas)
         {
             info.send = 0;
@@ -530,8 +532,8 @@ public class UIFreeSpins : MonoBehaviour
 
         Fivethings.ChangeStatus("SendFreeSpins");
 
-        // id 0 is the bonus row, which has no entry in model.datas.
-        if (id != 0)
+        // id 0 is the bonus row, which has no entry in model.datas. A closed panel has no list left.
+        if (id != 0 && model.datas != null)
         {
             foreach (var info in model.datas)
             {
@@ -551,7 +553,7 @@ public class UIFreeSpins : MonoBehaviour
                 }
             }
         }
-        else
+        else if (id == 0)
         {
             Boom.GetComponent<IFreeSpinsItem>().UpdateState(type);
         }
