@@ -523,7 +523,7 @@ public class BigMapSlideControl : MonoBehaviour
 					Transform[] BackUpShipContainer = new Transform[gangkouTe.childCount];
 					for (int _re = 0; _re < BackUpShipContainer.Length; _re++)
 					{
-						BackUpShipContainer[_re] = gangkouTe.GetChild(0);
+						BackUpShipContainer[_re] = gangkouTe.GetChild(_re);
 					}
 					gangkouTe.DetachChildren();
 					for (int _re = 0; _re < BackUpShipContainer.Length; _re++)
