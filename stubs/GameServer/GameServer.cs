@@ -39,7 +39,7 @@ public class GameServer
         {
             listener.Close();
         }
-        catch (ObjectDisposedException)
+        catch (InvalidOperationException)
         {
         }
     }

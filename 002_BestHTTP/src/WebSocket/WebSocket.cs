@@ -90,8 +90,17 @@ namespace BestHTTP.WebSocket
 
         public void Close()
         {
-            if (IsOpen)
+            if (!IsOpen)
+                return;
+            try
+            {
                 client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Bye!", CancellationToken.None);
+            }
+            catch (InvalidOperationException)
+            {
+                // Open but not yet done connecting: dropped at once instead.
+                client.Abort();
+            }
         }
     }
 }
