@@ -533,8 +533,9 @@ public class UIFreeSpins : MonoBehaviour
         Fivethings.ChangeStatus("SendFreeSpins");
 
         // id 0 is the bonus row, which has no entry in model.datas. A closed panel has no list left.
-        if (id != 0 && model.datas != null)
+        if (id != 0)
         {
+            if (model.datas != null)
             foreach (var info in model.datas)
             {
                 if (info.uid == id)
@@ -553,7 +554,7 @@ public class UIFreeSpins : MonoBehaviour
                 }
             }
         }
-        else if (id == 0)
+        else
         {
             Boom.GetComponent<IFreeSpinsItem>().UpdateState(type);
         }
