@@ -343,7 +343,7 @@ public class BigMapSlideControl : MonoBehaviour
 		{
 			// The spacing between islands is 0.34710562 / 13 ≈ 0.0267. Island 1 rests at 0.015 and
 			// island 2 at ≈ 0.0417, because callers add 0.015.
-			islandPosition [i] = (float)i / 13.0f * 0.34710562f;
+			islandPosition [i] = i / 13.0f * 0.34710562f;
 		}
 	}
 

@@ -79,7 +79,7 @@ public class ExceedFriend : MonoBehaviour
 		popUp.gameObject.SetActive(true);
 		CoroutineProxy.Start(popUp.Show(true));
 		BackInfo info = new BackInfo(name);
-		info.close = new UnityEngine.Events.UnityAction(close);
+		info.close = close;
 		EventCenter.Invoke("WindowChange", info);
 		JsonData data = (JsonData)d;
 		// Expects 1 to 5 entries. objs and friend0..friend4 only cover five, and index dataCount -

@@ -11,7 +11,7 @@ public class SharkCamera : MonoBehaviour {
 			if (mInstance == null) 
 			{
 				// Created from the prefab on first access and kept across scene loads.
-				GameObject go =GameObject.Instantiate(Resources.Load("Prefabs/Map/SharkCamera")as GameObject) as GameObject;
+				GameObject go =GameObject.Instantiate(Resources.Load("Prefabs/Map/SharkCamera")as GameObject);
                 mInstance = go.GetComponent<SharkCamera>();
 				DontDestroyOnLoad (go);
 			}

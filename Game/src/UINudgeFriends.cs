@@ -722,7 +722,7 @@ public class UINudgeFriends : MonoBehaviour
 			// the siteuids the request went to (resultTo) are reported.
 			if (jsonData != null && resultTo != null)
 			{
-				System.Collections.ArrayList reportList = new System.Collections.ArrayList();
+				ArrayList reportList = new ArrayList();
                 foreach(var s in resultTo) 
 				{
 					reportList.Add(s);

@@ -16,7 +16,7 @@ public class UINudgefriendsGetReward : MonoBehaviour {
 		var container = transform.FindChild("Content");
 		
 		var ht  = new Hashtable();
-		var obj = (GameObject)null;
+		GameObject obj = null;
 		
 		var group = GetComponent<UIGroupAppear>();
 		// One slot for the header text, one per tip row and a last one for the OK button. Three
@@ -27,7 +27,7 @@ public class UINudgefriendsGetReward : MonoBehaviour {
 		
 		for(int i = 0,l = _des.Length;i < l;i ++)
 		{
-			obj = Instantiate(item) as GameObject;
+			obj = Instantiate(item);
 			
 			obj.name = i.ToString();
 			

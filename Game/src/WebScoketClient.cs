@@ -273,7 +273,7 @@ public class WebScoketClient
         int i = 0;
         foreach (var item in JsonUtils.ToArray(JsonUtils.GetJson(json, "petId")))
         {
-            (petids).Add(JsonUtils.ToInt(item));
+            petids.Add(JsonUtils.ToInt(item));
             Debug.Log(JsonUtils.ToInt(item));
             i++;
         }
