@@ -486,8 +486,6 @@ public class UINudgeFriends : MonoBehaviour
 		object[] tmpArr = ids.ToArray();
 		string[] siteuids = new string[tmpArr.Length];
 		
-		List<NudgeData> giveFriends = null;
-		
 		for (int i=0; i<siteuids.Length; i++)
 		{
 			siteuids[i] = tmpArr[i].ToString();
@@ -499,15 +497,14 @@ public class UINudgeFriends : MonoBehaviour
 		{	//From siteuid
 			for (int i=0,max=ids.Count; i<max; i++ ) 
 			{
-				giveFriends = currentFriends;
-				// giveFriends is the same list object, so the break right after Remove keeps the
-				// cached maxnum from reading past the shortened list.
-				for (int x=0,maxnum=giveFriends.Count; x<maxnum;x++ ) 
+				// The break right after Remove keeps the cached maxnum from reading past the
+				// shortened list.
+				for (int x=0,maxnum=currentFriends.Count; x<maxnum;x++ ) 
 				{
-					if (siteuids[i] == giveFriends[x].siteuid)
+					if (siteuids[i] == currentFriends[x].siteuid)
 					{
-						NudgeUID[i] = giveFriends[x].uid;
-						currentFriends.Remove(giveFriends[x]);
+						NudgeUID[i] = currentFriends[x].uid;
+						currentFriends.Remove(currentFriends[x]);
 						break;
 					}
 				}
@@ -517,12 +514,11 @@ public class UINudgeFriends : MonoBehaviour
 		{	//CallBack(UID)
 			for (int i=0,max=ids.Count; i<max; i++ ) 
 			{
-				giveFriends = currentFriends;
-				for (int x=0,maxnum=giveFriends.Count; x<maxnum;x++ ) 
+				for (int x=0,maxnum=currentFriends.Count; x<maxnum;x++ ) 
 				{
-					if (siteuids[i] == giveFriends[x].uid)
+					if (siteuids[i] == currentFriends[x].uid)
 					{						
-						currentFriends.Remove(giveFriends[x]);
+						currentFriends.Remove(currentFriends[x]);
 						break;
 					}
 				}
@@ -700,8 +696,7 @@ public class UINudgeFriends : MonoBehaviour
 	//Invite
 	
 	void FacebookInvite(string[] toSiteUID) {
-		string[] to = toSiteUID;
-		FacebookDelegate.AppRequest(FBRequestType.Nudge, to,
+		FacebookDelegate.AppRequest(FBRequestType.Nudge, toSiteUID,
 		                            (string result, IEnumerable<string> resultTo, string requestID) => {
             JsonData jsonData = null;
             int inviteNum = 0;
@@ -761,21 +756,19 @@ public class UINudgeFriends : MonoBehaviour
 		// string.
 		string[] toIdsArray = toIds.Dequeue ().Split (new char[]{','}); 
 		
-		string[] _toId = toIdsArray;
-		
 		string _uIds = string.Empty;
 		
 		ArrayList reportList = new ArrayList();
 		
-		for (int j=0,max=_toId.Length;j<max;j++) {
+		for (int j=0,max=toIdsArray.Length;j<max;j++) {
 			//组合成uID的String
 			if(j == 0)
 			{
-				_uIds = _toId[j];
+				_uIds = toIdsArray[j];
 			}
 			else
 			{
-				_uIds = _uIds + "," + _toId[j];
+				_uIds = _uIds + "," + toIdsArray[j];
 			}
 		}
 		
@@ -869,20 +862,17 @@ public class UINudgeFriends : MonoBehaviour
 	public void CallBack(string[] UID)
 	{
 		string _uID = string.Empty;
-		string tmpID = string.Empty;
 		
 		// Null ids from unmatched siteuids join as empty fields: {"a", null, "c"} gives "a,,c".
 		for(int i=0,max=UID.Length;i<max;i++)	
 		{
-			tmpID = UID[i];
-			
 			if(i == 0)
 			{
-				_uID = tmpID; 
+				_uID = UID[i];
 			}
 			else
 			{
-				_uID = _uID + "," + tmpID;
+				_uID = _uID + "," + UID[i];
 			}
 		}
 		

@@ -270,12 +270,10 @@ public class WebScoketClient
         }
         HandleType type = HandleType.Attack;
         var petids = new List<int>();
-        int i = 0;
         foreach (var item in JsonUtils.ToArray(JsonUtils.GetJson(json, "petId")))
         {
             petids.Add(JsonUtils.ToInt(item));
             Debug.Log(JsonUtils.ToInt(item));
-            i++;
         }
         // Any unrecognised result stays HandleType.Attack.
         switch (result)

@@ -102,7 +102,6 @@ public static void GetMoney()
 
 private IEnumerator AskSurprise()
 {
-	int money = (int)(Global.userData.__money - Global.userData.money);
 	WWWForm form = new WWWForm();
 	form.AddField("money", MONEY);
 	HTTPOperation httpOperation = HTTP.Submit("surpriseForZp/get/", form);
