@@ -17,7 +17,7 @@ public class ExceedFriend : MonoBehaviour
 
 	static ExceedFriend mInstance = null;
 	private int dataCount;
-	private float _width = 126f;
+	private float _rowHeight = 126f;
 	private float _panelHeight;
 	private float second;
 
@@ -89,7 +89,7 @@ public class ExceedFriend : MonoBehaviour
 		RectTransform panel = transform.FindChild("Container").GetComponent<RectTransform>();
 		// Each missing entry trims 126 from the panel height, so 3 entries shrink it by 252. The
 		// full height is kept for Reset.
-		Vector2 panelHeight = new Vector2(panel.sizeDelta.x, panel.sizeDelta.y - (5 - dataCount) * 126f);
+		Vector2 panelHeight = new Vector2(panel.sizeDelta.x, panel.sizeDelta.y - (5 - dataCount) * _rowHeight);
 		_panelHeight = panel.sizeDelta.y;
 		panel.sizeDelta = panelHeight;
 		
@@ -132,10 +132,10 @@ public class ExceedFriend : MonoBehaviour
 				// for i = 0..3. delayTime2 reduces to slideTime / (dataCount - 1), which is 0.1
 				// here.
 				float delayTime = slideTime - slideTime * (i + 1) / (dataCount - 1);
-				float delayTime2 = _width / ((dataCount - 1) * _width / slideTime);
+				float delayTime2 = _rowHeight / ((dataCount - 1) * _rowHeight / slideTime);
 				// Every other entry ends one row (126) lower and 60 further left, and Reset undoes
 				// exactly that row.
-				float _dst = rankOthers.anchoredPosition.y - _width;
+				float _dst = rankOthers.anchoredPosition.y - _rowHeight;
 				Vector2 _distance = new Vector2(-60, _dst );
 				HOTween.To(rankOthers, 0.02f, new TweenParms().Prop("localEulerAngles", rotateTo).
 				              Ease(EaseType.Linear).Delay(0.4f + delayTime + delayTime2 - 0.01f));
@@ -237,8 +237,8 @@ public class ExceedFriend : MonoBehaviour
 		Vector2 panelHeight = new Vector2(panel.sizeDelta.x, _panelHeight);
 		panel.sizeDelta = panelHeight;
 
-		Vector2 resetIncrease = new Vector2(0, _width);
-		Vector2 resetDecrease = new Vector2(0, _width * (dataCount - 1));
+		Vector2 resetIncrease = new Vector2(0, _rowHeight);
+		Vector2 resetDecrease = new Vector2(0, _rowHeight * (dataCount - 1));
 		for (int i = 0; i < dataCount - 1; i++)
 		{
 			objs[i].GetComponent<RectTransform>().anchoredPosition += resetIncrease;

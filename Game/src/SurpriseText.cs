@@ -37,9 +37,9 @@ public class SurpriseText : MonoBehaviour
 		Vector2 pos = rect.anchoredPosition;
 		
 		float txtWidth = GetComponentInChildren<Text>().preferredWidth / 2;
-		Vector2 cavsWidth = (transform.root as RectTransform).sizeDelta;
+		Vector2 canvasSize = (transform.root as RectTransform).sizeDelta;
 		// Starts off-screen at half the canvas width plus half the text width, mirrored for left.
-		pos.x = txtWidth + cavsWidth.x / 2;
+		pos.x = txtWidth + canvasSize.x / 2;
 
 		switch(direction)
 		{

@@ -42,7 +42,7 @@ public class UINudgeFriends : MonoBehaviour
 	
 	private GameObject _currentShowObject;
 	
-	private ObjectPool _pollItem;
+	private ObjectPool _itemPool;
 	
 	/// <summary>
 	/// 激活的friend列表
@@ -203,8 +203,8 @@ public class UINudgeFriends : MonoBehaviour
 			friendsSelectedList = new ArrayList();
 		}
 		
-		if (_pollItem == null) {
-			_pollItem = new ObjectPool(_friendNudgeItem, facebookDialogCount);
+		if (_itemPool == null) {
+			_itemPool = new ObjectPool(_friendNudgeItem, facebookDialogCount);
 		}
 		
 		GameObject _container = transform.FindChild("Container").gameObject;
@@ -222,7 +222,7 @@ public class UINudgeFriends : MonoBehaviour
 		if (currentFriends.Count > index)
 		{
 			Hashtable ht = new Hashtable();
-			GameObject go = _pollItem.Retrive ();
+			GameObject go = _itemPool.Retrive ();
 			ht["energy"] = "+10";
 			try
 			{
@@ -244,7 +244,7 @@ public class UINudgeFriends : MonoBehaviour
 	
 	void ReleaseItem (Transform item, int index)
 	{
-		_pollItem.Recycle (item.gameObject);
+		_itemPool.Recycle (item.gameObject);
 	}
 	
 	//初始化FB的UI
@@ -480,8 +480,8 @@ public class UINudgeFriends : MonoBehaviour
 	/// 更新列表
 	/// </summary>
 	/// <param name="ids">Identifiers.</param>
-	/// <param name="T">0:siteuid,1:uid</param>
-	void UpdateFriendsList(ArrayList ids,int T)
+	/// <param name="idType">0:siteuid,1:uid</param>
+	void UpdateFriendsList(ArrayList ids,int idType)
 	{
 		object[] tmpArr = ids.ToArray();
 		string[] siteuids = new string[tmpArr.Length];
@@ -493,7 +493,7 @@ public class UINudgeFriends : MonoBehaviour
 
 		NudgeUID = new string[ids.Count];
 		//统计我召回的数量,以及去除已经召回过的胖友
-		if(T == 0)
+		if(idType == 0)
 		{	//From siteuid
 			for (int i=0,max=ids.Count; i<max; i++ ) 
 			{

@@ -154,23 +154,23 @@ public class WebScoketClient
                 }
                 break;
             case "Cashking":
-                var _Cashking = JsonUtils.GetJson(json, "info");
+                var info = JsonUtils.GetJson(json, "info");
                 // Only updates when info.isChanged is 1. The picture fields are read from the
                 // top-level stealTarget, not from info, and cur_pic defaults to 1.
-                if (_Cashking != null && JsonUtils.GetInt(_Cashking, "isChanged", 0) == 1)
+                if (info != null && JsonUtils.GetInt(info, "isChanged", 0) == 1)
                 {
-                    var name1 = Utils.ConvertText(JsonUtils.GetString(_Cashking, "name", string.Empty));
-                    var money1 = JsonUtils.GetLong(_Cashking, "money", 0);
-                    var cur_pic1 = JsonUtils.GetInt(JsonUtils.GetJson(json, "stealTarget"), "cur_pic", 1);
+                    var kingName = Utils.ConvertText(JsonUtils.GetString(info, "name", string.Empty));
+                    var kingMoney = JsonUtils.GetLong(info, "money", 0);
+                    var cur_pic = JsonUtils.GetInt(JsonUtils.GetJson(json, "stealTarget"), "cur_pic", 1);
                     var fbpic = JsonUtils.GetString(JsonUtils.GetJson(json, "stealTarget"), "fbpic", String.Empty);
 
                     // An empty name or a non-positive amount leaves the previous cash king
                     // unchanged.
-                    if (!string.IsNullOrEmpty(name1) && money1>0)
+                    if (!string.IsNullOrEmpty(kingName) && kingMoney>0)
                     {
-                        Global.wheelData.cashKing.name = name1;
-                        Global.wheelData.cashKing.money = money1;
-                        Global.wheelData.cashKing.cur_pic = cur_pic1;
+                        Global.wheelData.cashKing.name = kingName;
+                        Global.wheelData.cashKing.money = kingMoney;
+                        Global.wheelData.cashKing.cur_pic = cur_pic;
                         Global.wheelData.cashKing.fbpic = fbpic;
                         EventCenter.Invoke("UpdateCashKing");
                     }
