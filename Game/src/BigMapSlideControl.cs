@@ -315,7 +315,7 @@ public class BigMapSlideControl : MonoBehaviour
 				{
 					findNewIslandLockIsland.transform.localEulerAngles = Vector3.right * (startEulerAngles + perEulerAngles * i);
 
-					isLands [i].gameObject.SetActive(false);
+					isLands [i].SetActive(false);
 				}
 			}
 		}
@@ -528,9 +528,9 @@ public class BigMapSlideControl : MonoBehaviour
 					gangkouTe.DetachChildren();
 					for (int _re = 0; _re < BackUpShipContainer.Length; _re++)
 					{
-						BackUpShipContainer[_re].transform.localPosition = Vector3.zero;
-						BackUpShipContainer[_re].transform.localEulerAngles = Vector3.zero;
-						BackUpShipContainer[_re].transform.localScale = Vector3.one;
+						BackUpShipContainer[_re].localPosition = Vector3.zero;
+						BackUpShipContainer[_re].localEulerAngles = Vector3.zero;
+						BackUpShipContainer[_re].localScale = Vector3.one;
 					}
 				}
 				if (gangkou[i] == null)
@@ -786,7 +786,7 @@ public class BigMapSlideControl : MonoBehaviour
 
 		yield return new WaitForSeconds(1f);
 
-		isLands [MapModel.Instance.MaxMapNum - 1].gameObject.SetActive(false);
+		isLands [MapModel.Instance.MaxMapNum - 1].SetActive(false);
 
 		FindNewIslandLock lockAnim = findNewIslandLockIsland.GetComponent<FindNewIslandLock>();
 

@@ -19,14 +19,14 @@ public class CashkingEffectProperty : MonoBehaviour
     /// </summary>
     public void NoFindCashking()
     {
-        CaiDai1.transform.gameObject.SetActive(false);
-        CaiDai2.transform.gameObject.SetActive(false);
-        CaiDai3.transform.gameObject.SetActive(false);
-        Yanhua1.transform.gameObject.SetActive(false);
-        Yanhua2.transform.gameObject.SetActive(false);
-        Yanhua3.transform.gameObject.SetActive(false);
-        Yanhua4.transform.gameObject.SetActive(false);
-        Yanhua5.transform.gameObject.SetActive(false);
+        CaiDai1.SetActive(false);
+        CaiDai2.SetActive(false);
+        CaiDai3.SetActive(false);
+        Yanhua1.SetActive(false);
+        Yanhua2.SetActive(false);
+        Yanhua3.SetActive(false);
+        Yanhua4.SetActive(false);
+        Yanhua5.SetActive(false);
     }
 
     /// <summary>
@@ -34,13 +34,13 @@ public class CashkingEffectProperty : MonoBehaviour
     /// </summary>
     public void FindCashking()
     {
-        CaiDai1.transform.gameObject.SetActive(true);
-        CaiDai2.transform.gameObject.SetActive(true);
-        CaiDai3.transform.gameObject.SetActive(true);
-        Yanhua1.transform.gameObject.SetActive(true);
-        Yanhua2.transform.gameObject.SetActive(true);
-        Yanhua3.transform.gameObject.SetActive(true);
-        Yanhua4.transform.gameObject.SetActive(true);
-        Yanhua5.transform.gameObject.SetActive(true);
+        CaiDai1.SetActive(true);
+        CaiDai2.SetActive(true);
+        CaiDai3.SetActive(true);
+        Yanhua1.SetActive(true);
+        Yanhua2.SetActive(true);
+        Yanhua3.SetActive(true);
+        Yanhua4.SetActive(true);
+        Yanhua5.SetActive(true);
     }
 }
